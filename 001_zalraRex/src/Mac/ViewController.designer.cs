@@ -1,0 +1,12 @@
+using Foundation;
+
+namespace zalraRex.Mac
+{
+    [Register ("ViewController")]
+    partial class ViewController
+    {
+        void ReleaseDesignerOutlets ()
+        {
+        }
+    }
+}
