@@ -180,7 +180,7 @@ namespace zalraRex
                     // A file is fetched only if it resolves inside the chosen folder and does not
                     // exist yet. Rerunning after a cancel or failure therefore skips files already
                     // on disk.
-                    if (IsInsideDownloadFolder(sFileName) && !File.Exists(sFileName))
+                    if (IsInsideDownloadFolder(sFileName) && !File.Exists(Path.Combine(dmpDownloadFile.baseDirectory, sFileName)))
                     {
                         bool bTryAgain = true;
                         // The flag is cleared at the top of each pass, so a successful download
@@ -265,7 +265,7 @@ namespace zalraRex
 
                     // Unlike photos, the thumbnail is shown and the delay runs before the
                     // download, whether or not the file is fetched.
-                    if (IsInsideDownloadFolder(sFileName) && !File.Exists(sFileName))
+                    if (IsInsideDownloadFolder(sFileName) && !File.Exists(Path.Combine(dmpDownloadFile.baseDirectory, sFileName)))
                     {
                         bool bTryAgain = true;
                         while (bTryAgain)
@@ -318,7 +318,7 @@ namespace zalraRex
                         bTryAgain = false;
                         // Here the inside and exists test sits inside the retry loop, so it is
                         // re-evaluated on every attempt.
-                        if (IsInsideDownloadFolder(sFileName) && !File.Exists(sFileName))
+                        if (IsInsideDownloadFolder(sFileName) && !File.Exists(Path.Combine(dmpDownloadFile.baseDirectory, sFileName)))
                         {
                             if (!await dmpDownloadFile.DownloadFile(sSnapshotFileURL, sFileName))
                             {

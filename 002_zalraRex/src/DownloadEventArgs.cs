@@ -9,10 +9,20 @@ namespace zalraRex
         /// </summary>
         public bool FileSaved;
 
+        /// <summary>
+        /// Why the download failed; empty when it succeeded.
+        /// </summary>
+        public string ErrorMessage;
+
 
         public DownloadEventArgs(bool fileSaved) 
         {
             FileSaved = fileSaved;
+        }
+
+        public DownloadEventArgs(bool fileSaved, string errorMessage) : this(fileSaved)
+        {
+            ErrorMessage = errorMessage;
         }
     }
 

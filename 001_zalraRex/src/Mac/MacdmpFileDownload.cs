@@ -5,6 +5,8 @@ using System.ComponentModel;
 using AppKit;
 using System.IO;
 
+[assembly: Xamarin.Forms.Dependency(typeof(zalraRex.Mac.MacdmpFileDownload))]
+
 namespace zalraRex.Mac
 {
 	public class MacdmpFileDownload : IdmpFileDownload
@@ -67,7 +69,7 @@ namespace zalraRex.Mac
 			return false;
 		}
 
-		public string GetOSDefaultPictures(bool bAddIxtetra)
+		public async Task<string> GetOSDefaultPicturesAsync(bool bAddIxtetra)
 		{
 			//https://docs.microsoft.com/en-us/xamarin/xamarin-forms/app-fundamentals/file-system-helpers/?tabs=macos
 

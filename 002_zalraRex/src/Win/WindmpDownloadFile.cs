@@ -63,7 +63,7 @@ namespace zalraRex.Win
             string basePath = Path.GetFullPath(_baseDirectory);
             // Adding the trailing separator means a sibling folder such as "photos2" no longer
             // matches a base of "photos" in the prefix test below.
-            if (!basePath.EndsWith(Path.DirectorySeparatorChar))
+            if (!basePath.EndsWith(Path.DirectorySeparatorChar.ToString(), StringComparison.Ordinal))
             {
                 basePath += Path.DirectorySeparatorChar;
             }
@@ -129,6 +129,9 @@ namespace zalraRex.Win
             }
             catch(Exception)
             {
+                // A failed download may leave an empty file, which a retry would take as saved.
+                File.Delete(path);
+
                 // Let the items know that the download failed.
                 if (OnFileDownloaded != null)
                 {

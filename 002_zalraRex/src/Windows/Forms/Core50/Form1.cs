@@ -548,7 +548,7 @@ namespace zalraRex.Windows.Forms.Core50
                 string sFull = Path.GetFullPath(Path.Combine(sBaseFull, sFileName));
                 // The trailing separator stops a sibling folder such as C:\PicsOld from passing
                 // the prefix test for C:\Pics.
-                string sPrefix = Path.EndsInDirectorySeparator(sBaseFull) ? sBaseFull : sBaseFull + Path.DirectorySeparatorChar;
+                string sPrefix = (sBaseFull.EndsWith(Path.DirectorySeparatorChar.ToString(), StringComparison.Ordinal) || sBaseFull.EndsWith(Path.AltDirectorySeparatorChar.ToString(), StringComparison.Ordinal)) ? sBaseFull : sBaseFull + Path.DirectorySeparatorChar;
                 // The comparison ignores case, matching how Windows treats paths.
                 return sFull.StartsWith(sPrefix, StringComparison.OrdinalIgnoreCase);
             }

@@ -1,0 +1,94 @@
+using System;
+using System.IO;
+using Xunit;
+
+// The macOS program's jobs, run as the user would; all but Start need the order server stand-in.
+public class ProgramTests
+{
+    [Fact]
+    public void Start_ShowsResetWindow()
+    {
+        string window = MacApp.Last(MacApp.Run());
+        Assert.StartsWith("== window: ixtetra Downloader", window);
+        Assert.Contains("Entry Folder: " + Environment.GetFolderPath(Environment.SpecialFolder.MyPictures) + "\n", window);
+        Assert.Contains("Entry Email: \n", window);
+        Assert.DoesNotContain("btnDownload", window);
+    }
+
+    [Fact]
+    public void Verify_ValidOrder_ShowsCountsAndDownload()
+    {
+        string window = MacApp.Last(MacApp.Run(MacApp.Order, MacApp.Email, MacApp.Zip, "btnVerify"));
+        Assert.Contains("Button btnVerify: Verified! ", window);
+        Assert.Contains("Label lblPhotoCount: Photos: 2\n", window);
+        Assert.Contains("Label lblVideoCount: Videos: 1\n", window);
+        Assert.Contains("Label lblSnapshotCount: Snapshots: 1\n", window);
+        Assert.Contains("Button btnDownload: Begin Download", window);
+        Assert.DoesNotContain("Entry Email", window);
+    }
+
+    [Fact]
+    public void Verify_WrongZip_AlertsAndKeepsFieldsEditable()
+    {
+        string output = MacApp.Run(MacApp.Order, MacApp.Email, "Zipcode=99999", "btnVerify", "Cancel");
+        Assert.Contains("alert title: Order Verification Failed\n", output);
+        Assert.Contains("alert text: wrong zip\n", output);
+        Assert.Contains("Entry Zipcode: 99999\n", MacApp.Last(output));
+    }
+
+    [Fact]
+    public void FolderButton_TakesChosenFolderAndEmptyWhenCancelled()
+    {
+        string folder = MacApp.TempDir();
+        string output = MacApp.Run("cmdFolder", folder, "cmdFolder", "");
+        Assert.Contains("Entry Folder: " + folder + "\n", output);
+        Assert.Contains("Entry Folder: \n", MacApp.Last(output));
+    }
+
+    [Fact]
+    public void Download_SavesEveryListUnderTheChosenFolder()
+    {
+        string folder = MacApp.TempDir();
+        string window = MacApp.Last(MacApp.Download(folder));
+        foreach (string file in new[] { "Roll 1/IMG_0001.jpg", "Roll 2/IMG_0002.jpg", "Videos/clip1.mp4", "Snapshots/snap1.jpg" })
+            Assert.True(new FileInfo(Path.Combine(folder, file)).Length > 0, file);
+        Assert.Contains("Label lblPhotoCount: Photos: 2 Downloaded", window);
+        Assert.Contains("Label lblVideoCount: Videos: 1 Downloaded", window);
+        Assert.Contains("Label lblSnapshotCount: Snapshots: 1 Downloaded", window);
+        Assert.Contains("ProgressBar pbProgressPhoto: 1\n", window);
+        Assert.Contains("ProgressBar pbFileDownloadProgress: 1\n", window);
+    }
+
+    [Fact]
+    public void Cancel_StopsEachListAtItsNextItem()
+    {
+        string folder = MacApp.TempDir();
+        string window = MacApp.Last(MacApp.Download(folder, more: "!btnDownload"));
+        Assert.Contains("Label lblPhotoCount: Download Canceled", window);
+        Assert.Contains("Label lblVideoCount: Download Canceled", window);
+        Assert.Contains("Label lblSnapshotCount: Download Canceled", window);
+        Assert.True(File.Exists(Path.Combine(folder, "Roll 1/IMG_0001.jpg")));
+        Assert.False(File.Exists(Path.Combine(folder, "Roll 2/IMG_0002.jpg")));
+    }
+
+    // Rules beneath the jobs.
+
+    [Fact]
+    public void ExistingFile_IsNotDownloadedAgain()
+    {
+        string folder = MacApp.TempDir(), kept = Path.Combine(folder, "Roll 1/IMG_0001.jpg");
+        Directory.CreateDirectory(Path.GetDirectoryName(kept));
+        File.WriteAllText(kept, "kept");
+        MacApp.Download(folder);
+        Assert.Equal("kept", File.ReadAllText(kept));
+        Assert.True(File.Exists(Path.Combine(folder, "Roll 2/IMG_0002.jpg")));
+    }
+
+    [Fact]
+    public void FailedFile_YesRetriesAndCancelEndsTheList()
+    {
+        string output = MacApp.Download(MacApp.TempDir(), "OrderID=100002", "Email=missing@mail.example", "Zipcode=54321", "Yes", "Cancel");
+        Assert.Equal(2, output.Split(new[] { "alert title: Download failed" }, StringSplitOptions.None).Length - 1);
+        Assert.Contains("Label lblPhotoCount: Photos: 1\n", MacApp.Last(output));
+    }
+}
