@@ -87,8 +87,10 @@ public class ProgramTests
     [Fact]
     public void FailedFile_YesRetriesAndCancelEndsTheList()
     {
-        string output = MacApp.Download(MacApp.TempDir(), "OrderID=100002", "Email=missing@mail.example", "Zipcode=54321", "Yes", "Cancel");
+        string folder = MacApp.TempDir();
+        string output = MacApp.Download(folder, "OrderID=100002", "Email=missing@mail.example", "Zipcode=54321", "Yes", "Cancel");
         Assert.Equal(2, output.Split(new[] { "alert title: Download failed" }, StringSplitOptions.None).Length - 1);
         Assert.Contains("Label lblPhotoCount: Photos: 1\n", MacApp.Last(output));
+        Assert.False(File.Exists(Path.Combine(folder, "Roll 1/IMG_0404.jpg")));
     }
 }

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using System.Net;
 using System.ComponentModel;
 using AppKit;
+using Foundation;
 using System.IO;
 
 [assembly: Xamarin.Forms.Dependency(typeof(zalraRex.Mac.MacdmpFileDownload))]
@@ -62,6 +63,8 @@ namespace zalraRex.Mac
 			}
 			catch (Exception ex) 
 			{
+				// A failed download may leave an empty file, which a rerun would skip as saved.
+				File.Delete(fullpath);
 				if (OnFileDownloaded != null) {						
 					OnFileDownloaded.Invoke(this, new DownloadEventArgs(false, ex.Message));
 				}
