@@ -16,11 +16,11 @@ if [ -n "$MISSING" ]; then
   apt-get -o DPkg::Lock::Timeout=900 install -y --no-install-recommends $MISSING
 fi
 
-# 2. Local CA (made once) and a server certificate for both names; the CA is trusted system-wide and by Mono.
+# 2. Local CA (made once; a new one gets a new name, since Mono keeps the first CA of a name) and a server certificate for both names; the CA is trusted system-wide and by Mono.
 mkdir -p "$STATE"
 cd "$STATE"
 if [ ! -f ca.crt ]; then
-  openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj "/CN=zalraRex stub CA" \
+  openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj "/CN=zalraRex stub CA $(date +%s)" \
     -keyout ca.key -out ca.crt -addext "basicConstraints=critical,CA:TRUE" -addext "keyUsage=critical,keyCertSign,cRLSign"
   rm -f server.crt
 fi
