@@ -59,13 +59,7 @@ namespace AppKit
 
     public class NSWindow : NSObject
     {
-        public NSWindow(CGRect contentRect, NSWindowStyle aStyle, NSBackingStore bufferingType, bool deferCreation)
-        {
-            Frame = contentRect;
-            StyleMask = aStyle;
-        }
-        public CGRect Frame { get; }
-        public NSWindowStyle StyleMask { get; }
+        public NSWindow(CGRect contentRect, NSWindowStyle aStyle, NSBackingStore bufferingType, bool deferCreation) { }
         public string Title { get; set; } = "";
         public NSWindowTitleVisibility TitleVisibility { get; set; }
     }

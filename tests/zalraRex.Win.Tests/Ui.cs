@@ -80,7 +80,7 @@ namespace zalraRex.Win.Tests
             }
         }
 
-        /// <summary>Waits for a modal form other than main, then returns its caption and text.</summary>
+        /// <summary>Waits for a visible window other than main (a modal dialog) and returns it.</summary>
         public static async Task<Form> Dialog(Form main)
         {
             Form dialog = null;
@@ -97,14 +97,11 @@ namespace zalraRex.Win.Tests
             ((Button)Field(dialog, folder != null ? "okButton" : "cancelButton")).PerformClick();
         }
 
-        public static string Message(Form box) =>
-            box.Text + "|" + Field(box, "msgbox_text");
-
         /// <summary>Answers the next message box with the named button; returns "caption|text".</summary>
         public static async Task<string> Answer(Form main, string button)
         {
             var box = await Dialog(main);
-            string text = Message(box); System.IO.File.AppendAllText("/tmp/trace", text + "\n");
+            string text = box.Text + "|" + Field(box, "msgbox_text");
             Button pressed = null;
             await Until(() => (pressed = box.Controls.OfType<Button>().FirstOrDefault(b => b.Text == button)) != null);
             pressed.PerformClick();
