@@ -25,9 +25,11 @@ app.MapGet("/api/api/verify/get", (string? OrderID, string? email, string? sZip)
 });
 
 // Lists and counts only for a known order with the matching zip; otherwise empty / 0.
+// An order stored without its item lists can't be read: the server answers 500.
 object[]? Items(string kind, string? oid, string? sZip, HttpRequest req)
 {
     var o = oid != null && orders.TryGetValue(oid, out var found) && found.zip == sZip ? found : new Order("", "", "", default, [], [], []);
+    if (o.photos == null) throw new InvalidDataException($"order {o.id} has no item lists");
     var root = $"https://{req.Host}";
     return kind.ToLowerInvariant() switch
     {
