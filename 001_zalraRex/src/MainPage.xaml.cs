@@ -143,9 +143,9 @@ namespace zalraRex
         async Task<VerifyOrder> VerifyOrderAsync(string sOrderID, string sEmail, string sZip)
         {
 
-            // Device details are URL-encoded because names and models can contain spaces or
-            // symbols. The order fields are inserted as entered.
-            string url = $"https://www.scanservice.example/api/api/verify/get?OrderID={sOrderID}&email={sEmail}&sZip={sZip}&DeviceType={WebUtility.UrlEncode(DeviceInfo.DeviceType.ToString())}&Idiom={WebUtility.UrlEncode(DeviceInfo.Idiom.ToString())}&Manufacturer={WebUtility.UrlEncode(DeviceInfo.Manufacturer)}&Model={WebUtility.UrlEncode(DeviceInfo.Model)}&Name={WebUtility.UrlEncode(DeviceInfo.Name)}&Platform={WebUtility.UrlEncode(DeviceInfo.Platform.ToString())}&Version={WebUtility.UrlEncode(DeviceInfo.VersionString)}";
+            // The email and the device details are URL-encoded because they can contain spaces or
+            // symbols such as '+' and '&'. The order number and zip are inserted as entered.
+            string url = $"https://www.scanservice.example/api/api/verify/get?OrderID={sOrderID}&email={WebUtility.UrlEncode(sEmail)}&sZip={sZip}&DeviceType={WebUtility.UrlEncode(DeviceInfo.DeviceType.ToString())}&Idiom={WebUtility.UrlEncode(DeviceInfo.Idiom.ToString())}&Manufacturer={WebUtility.UrlEncode(DeviceInfo.Manufacturer)}&Model={WebUtility.UrlEncode(DeviceInfo.Model)}&Name={WebUtility.UrlEncode(DeviceInfo.Name)}&Platform={WebUtility.UrlEncode(DeviceInfo.Platform.ToString())}&Version={WebUtility.UrlEncode(DeviceInfo.VersionString)}";
             using (var client = new HttpClient())
             {
                 string sJson = await client.GetStringAsync(url);
@@ -364,9 +364,6 @@ namespace zalraRex
                 {
 
                     Directory.CreateDirectory(sDirectory);
-                    // The base directory is updated here only when the folder had to be created.
-                    // Otherwise the folder picker or the page reset has already set it.
-                    dmpDownloadFile.baseDirectory = Folder.Text;
                 }
                 catch (Exception exc)
                 {
@@ -374,6 +371,9 @@ namespace zalraRex
                     return;
                 }
             }
+            // The base directory follows the Folder text, whether it was typed, picked or just
+            // created.
+            dmpDownloadFile.baseDirectory = Folder.Text;
 
 
             this.pbFileDownloadProgress.IsVisible = true;
@@ -386,14 +386,16 @@ namespace zalraRex
             {
                 CancelDownload = false;
                 btnDownload.Text = "Cancel";
-                // The handler is added on every start, and it feeds the per-file bar from the
-                // download service's progress events.
+                // The handler feeds the per-file bar from the download service's progress events.
+                // It is removed before it is added, so a later run does not add it twice.
+                dmpDownloadFile.OnFileDownloadProgress -= DlProgress;
                 dmpDownloadFile.OnFileDownloadProgress += DlProgress;
                  // The categories run one after another in a fixed order, and each one starts
                  // whatever the previous one returned.
                  await DownloadPhotos();
                  await DownloadVideos();
                  await DownloadSnapshots();
+                 btnDownload.Text = "Begin Download";
 
 
             }
@@ -471,68 +473,77 @@ namespace zalraRex
             string sEmail = Email.Text;
             string sZip = Zipcode.Text;
             string sOrderID = OrderID.Text;
-            VerifyOrder verify = await VerifyOrderAsync(sOrderID, sEmail, sZip);
-            // On a failed match the fields stay editable, so the customer can correct them and
-            // verify again.
-            if (!verify.isValid)
+            // Verification, counts and lists all come from the server. A lost connection, an error
+            // status or an answer that is not an order is shown, and the app keeps running.
+            try
             {
-                await DisplayAlert("Order Verification Failed", "The information you provided does not match our records.  Please check the details.\r\n" + verify.sErrorMessage, "Cancel");
-                return;
-            }
-            Email.IsEnabled = false;
-            Zipcode.IsEnabled = false;
-            OrderID.IsEnabled = false;
-            btnVerify.Text = "Verified! ";
+                VerifyOrder verify = await VerifyOrderAsync(sOrderID, sEmail, sZip);
+                // On a failed match the fields stay editable, so the customer can correct them and
+                // verify again. An empty answer gives no order and counts as a failed match.
+                if (verify == null || !verify.isValid)
+                {
+                    await DisplayAlert("Order Verification Failed", "The information you provided does not match our records.  Please check the details.\r\n" + verify?.sErrorMessage, "Cancel");
+                    return;
+                }
+                Email.IsEnabled = false;
+                Zipcode.IsEnabled = false;
+                OrderID.IsEnabled = false;
+                btnVerify.Text = "Verified! ";
 
-            string sPhotoCount = "0";
-            string sVideoCount = "0";
-            string sSnapCount = "0";
-            using (var client = new HttpClient())
-            {
-                string url = $"https://www.scanservice.example/api/api/photos/GetCount?oid={sOrderID}&sZip={sZip}";
-                sPhotoCount = await client.GetStringAsync(url);
+                string sPhotoCount = "0";
+                string sVideoCount = "0";
+                string sSnapCount = "0";
+                using (var client = new HttpClient())
+                {
+                    string url = $"https://www.scanservice.example/api/api/photos/GetCount?oid={sOrderID}&sZip={sZip}";
+                    sPhotoCount = await client.GetStringAsync(url);
 
-                url = $"https://www.scanservice.example/api/api/videos/GetCount?oid={sOrderID}&sZip={sZip}";
-                sVideoCount = await client.GetStringAsync(url);
+                    url = $"https://www.scanservice.example/api/api/videos/GetCount?oid={sOrderID}&sZip={sZip}";
+                    sVideoCount = await client.GetStringAsync(url);
 
-                url = $"https://www.scanservice.example/api/api/snapshots/GetCount?oid={sOrderID}&sZip={sZip}";
-                sSnapCount = await client.GetStringAsync(url);
+                    url = $"https://www.scanservice.example/api/api/snapshots/GetCount?oid={sOrderID}&sZip={sZip}";
+                    sSnapCount = await client.GetStringAsync(url);
+                }
+                uint iPhotoCount = Convert.ToUInt32(sPhotoCount);
+                uint iVideoCount = Convert.ToUInt32(sVideoCount);
+                uint iSnapshotCount = Convert.ToUInt32(sSnapCount);
+                // The download button appears only if at least one category has items.
+                if (iPhotoCount + iVideoCount + iSnapshotCount > 0)
+                {
+                    pnlProgress.IsVisible = true;
+                    OrderDetails.IsVisible = false;
+                    this.btnDownload.IsVisible = true;
+                    this.btnDownload.IsEnabled = true;
+                }
+                if (iPhotoCount > 0)
+                {
+                    slPhotoProgress.IsVisible = true;
+                    lblPhotoCount.Text = $"Photos: {iPhotoCount}";
+                    // The bar is animated back to 0, and the animation length in milliseconds equals
+                    // the item count.
+                    await pbProgressPhoto.ProgressTo(0.00, iPhotoCount, Easing.Linear);
+                    // A list is fetched only when its count is above zero. An empty category leaves
+                    // its list null, and its download then does nothing.
+                    photos = await GetImageListAsync(sOrderID, sZip);
+                }
+                if (iVideoCount > 0)
+                {
+                    slVideoProgress.IsVisible = true;
+                    lblVideoCount.Text = $"Videos: {iVideoCount}";
+                    await pbProgressVideo.ProgressTo(0.00, iVideoCount, Easing.Linear);
+                    videos = await GetVideoListAsync(sOrderID, sZip);
+                }
+                if (iSnapshotCount > 0)
+                {
+                    slSnapProgress.IsVisible = true;
+                    lblSnapshotCount.Text = $"Snapshots: {iSnapshotCount}"; ;
+                    await pbProgressSnapshots.ProgressTo(0.00, iSnapshotCount, Easing.Linear);
+                    snapshots = await GetSnapshotListAsync(sOrderID, sZip);
+                }
             }
-            uint iPhotoCount = Convert.ToUInt32(sPhotoCount);
-            uint iVideoCount = Convert.ToUInt32(sVideoCount);
-            uint iSnapshotCount = Convert.ToUInt32(sSnapCount);
-            // The download button appears only if at least one category has items.
-            if (iPhotoCount + iVideoCount + iSnapshotCount > 0)
+            catch (Exception ex)
             {
-                pnlProgress.IsVisible = true;
-                OrderDetails.IsVisible = false;
-                this.btnDownload.IsVisible = true;
-                this.btnDownload.IsEnabled = true;
-            }
-            if (iPhotoCount > 0)
-            {
-                slPhotoProgress.IsVisible = true;
-                lblPhotoCount.Text = $"Photos: {iPhotoCount}";
-                // The bar is animated back to 0, and the animation length in milliseconds equals
-                // the item count.
-                await pbProgressPhoto.ProgressTo(0.00, iPhotoCount, Easing.Linear);
-                // A list is fetched only when its count is above zero. An empty category leaves
-                // its list null, and its download then does nothing.
-                photos = await GetImageListAsync(sOrderID, sZip);
-            }
-            if (iVideoCount > 0)
-            {
-                slVideoProgress.IsVisible = true;
-                lblVideoCount.Text = $"Videos: {iVideoCount}";
-                await pbProgressVideo.ProgressTo(0.00, iVideoCount, Easing.Linear);
-                videos = await GetVideoListAsync(sOrderID, sZip);
-            }
-            if (iSnapshotCount > 0)
-            {
-                slSnapProgress.IsVisible = true;
-                lblSnapshotCount.Text = $"Snapshots: {iSnapshotCount}"; ;
-                await pbProgressSnapshots.ProgressTo(0.00, iSnapshotCount, Easing.Linear);
-                snapshots = await GetSnapshotListAsync(sOrderID, sZip);
+                await DisplayAlert("Alert", "Error:  Server says " + ex.Message, "OK");
             }
 
         }

@@ -9,10 +9,17 @@ static class MacApp
 {
     public const string Order = "OrderID=100000", Email = "Email=customer@mail.example", Zip = "Zipcode=12345";
 
-    public static string Run(params string[] input)
+    public static string Run(params string[] input) => Run(false, input);
+
+    // As Run, with the program's requests sent through a proxy on a closed port, so none reaches the server.
+    public static string RunOffline(params string[] input) => Run(true, input);
+
+    static string Run(bool offline, string[] input)
     {
         var start = new ProcessStartInfo("mono", '"' + Path.Combine(AppContext.BaseDirectory, "zalraRex.Mac.exe") + '"')
         { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+        if (offline)
+            start.EnvironmentVariables["https_proxy"] = "http://127.0.0.1:9";
         using (var mono = Process.Start(start))
         {
             var output = mono.StandardOutput.ReadToEndAsync();

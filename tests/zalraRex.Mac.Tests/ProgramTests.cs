@@ -25,6 +25,11 @@ public class ProgramTests
         Assert.Contains("Label lblSnapshotCount: Snapshots: 1\n", window);
         Assert.Contains("Button btnDownload: Begin Download", window);
         Assert.DoesNotContain("Entry Email", window);
+
+        // Order 100003's email holds a plus sign, which reaches the server as typed.
+        string output = MacApp.Run("OrderID=100003", "Email=first+last@mail.example", MacApp.Zip, "btnVerify");
+        Assert.DoesNotContain("alert title", output);
+        Assert.Contains("Button btnVerify: Verified! ", MacApp.Last(output));
     }
 
     [Fact]
@@ -34,6 +39,17 @@ public class ProgramTests
         Assert.Contains("alert title: Order Verification Failed\n", output);
         Assert.Contains("alert text: wrong zip\n", output);
         Assert.Contains("Entry Zipcode: 99999\n", MacApp.Last(output));
+    }
+
+    [Fact]
+    public void Verify_NoConnectionOrServerError_AlertsAndKeepsRunning()
+    {
+        Assert.Contains("alert text: Error:  Server says ", MacApp.RunOffline(MacApp.Order, MacApp.Email, MacApp.Zip, "btnVerify", "OK"));
+
+        // Order 100004 verifies, but the server fails on its counts.
+        string output = MacApp.Run("OrderID=100004", "Email=broken@mail.example", MacApp.Zip, "btnVerify", "OK");
+        Assert.Matches(@"alert text: Error:  Server says .*\b500\b", output);
+        Assert.Contains("Button btnVerify: Verified! ", MacApp.Last(output));
     }
 
     [Fact]
@@ -74,12 +90,12 @@ public class ProgramTests
     // Rules beneath the jobs.
 
     [Fact]
-    public void ExistingFile_IsNotDownloadedAgain()
+    public void TypedFolder_GetsTheFiles_ExistingFileIsNotDownloadedAgain()
     {
         string folder = MacApp.TempDir(), kept = Path.Combine(folder, "Roll 1/IMG_0001.jpg");
         Directory.CreateDirectory(Path.GetDirectoryName(kept));
         File.WriteAllText(kept, "kept");
-        MacApp.Download(folder);
+        MacApp.Run("Folder=" + folder, MacApp.Order, MacApp.Email, MacApp.Zip, "btnVerify", "btnDownload");
         Assert.Equal("kept", File.ReadAllText(kept));
         Assert.True(File.Exists(Path.Combine(folder, "Roll 2/IMG_0002.jpg")));
     }

@@ -23,12 +23,12 @@ namespace zalraRex.Win.Tests
             form.Press("btnVerify");
         }
 
-        /// <summary>Verifies order 100000, types a new folder and waits until all three lists are fetched.</summary>
+        /// <summary>Verifies order 100000, types an existing folder and waits until all three lists are fetched.</summary>
         static async Task<string> VerifyFullOrder(Form1 form)
         {
             Verify(form, "100000", "customer@mail.example", "12345");
             await Ui.Until(() => Ui.Field(form, "snapshots") != null);
-            string folder = NewFolder();
+            string folder = Directory.CreateDirectory(NewFolder()).FullName;
             form.Get<TextBox>("Folder").Text = folder;
             return folder;
         }
@@ -86,7 +86,12 @@ namespace zalraRex.Win.Tests
                     Environment.SetEnvironmentVariable("https_proxy", null);
                 }
 
-                Verify(form, "100001", "empty@mail.example", "12345");
+                // Order 100004 verifies, but the server fails on its counts.
+                Verify(form, "100004", "broken@mail.example", "12345");
+                Assert.Matches(@"^\|Error:  Server says .*\b500\b", await Ui.Answer(form, "OK"));
+
+                // An email with a plus sign reaches the server as typed; the order has no items.
+                Verify(form, "100003", "first+last@mail.example", "12345");
                 Assert.StartsWith("|There are no photos or videos", await Ui.Answer(form, "OK"));
             });
         }
@@ -134,10 +139,9 @@ namespace zalraRex.Win.Tests
                 Assert.True(File.Exists(Path.Combine(folder, "Videos", "clip1.mp4")));
                 Assert.True(File.Exists(Path.Combine(folder, "Snapshots", "snap1.jpg")));
 
-                // The button still reads "Cancel": one press resets it, the next starts a second run.
+                // The button reads "Begin Download" again, and one press starts a second run.
+                Assert.Equal("Begin Download", form.Get<Button>("btnDownload").Text);
                 File.WriteAllText(photo, "kept");
-                form.Press("btnDownload");
-                await Ui.Until(() => form.Get<Button>("btnDownload").Text == "Begin Download");
                 form.Press("btnDownload");
                 await Ui.Answer(form, "OK");
                 Assert.Equal("kept", File.ReadAllText(photo));
@@ -156,7 +160,8 @@ namespace zalraRex.Win.Tests
                 form.Press("btnDownload");
                 Assert.Equal("Do you want to try again.|Download failed", await Ui.Answer(form, "Yes"));
                 Assert.Equal("Do you want to try again.|Download failed", await Ui.Answer(form, "Cancel"));
-                Assert.Equal("|Download Completed", await Ui.Answer(form, "OK"));
+                await Ui.Until(() => form.Get<Button>("btnDownload").Text == "Begin Download");
+                await Ui.NoDialog(form);
                 Assert.Equal("Photos: 1", form.Get<Label>("lblPhotoCount").Text);
             });
         }
@@ -170,7 +175,8 @@ namespace zalraRex.Win.Tests
                 form.Press("btnDownload");
                 await Ui.Until(() => form.Get<Button>("btnDownload").Text == "Cancel");
                 form.Press("btnDownload");
-                Assert.Equal("|Download Completed", await Ui.Answer(form, "OK"));
+                await Ui.Until(() => form.Get<Label>("lblSnapshotCount").Text == "Download Canceled");
+                await Ui.NoDialog(form);
                 Assert.Equal("Download Canceled", form.Get<Label>("lblPhotoCount").Text);
                 Assert.Equal("Download Canceled", form.Get<Label>("lblVideoCount").Text);
                 Assert.Equal("Download Canceled", form.Get<Label>("lblSnapshotCount").Text);

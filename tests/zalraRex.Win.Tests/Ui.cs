@@ -88,6 +88,14 @@ namespace zalraRex.Win.Tests
             return dialog;
         }
 
+        /// <summary>Waits half a second, then checks that no dialog (such as "Download Completed") has opened.</summary>
+        public static async Task NoDialog(Form main)
+        {
+            await Task.Delay(500);
+            if (Application.OpenForms.Cast<Form>().Any(f => f != main && f.Visible))
+                throw new InvalidOperationException("a dialog opened");
+        }
+
         /// <summary>Answers the open folder browser: picks folder and presses OK, or Cancel when folder is null.</summary>
         public static async Task ChooseFolder(Form main, string folder)
         {

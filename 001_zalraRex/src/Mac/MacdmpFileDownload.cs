@@ -49,14 +49,14 @@ namespace zalraRex.Mac
 			{
 					OnFileDownloadProgress.Invoke(this, new OnFileDownloadProgress(0));
 
-					// start download
-					var webClient = new WebClient();
+					// start download; the client is disposed when the try block ends, also on failure
+					using var webClient = new WebClient();
 					// Handlers attach per WebClient, so each download reports its own progress and
 					// completion.
 					webClient.DownloadProgressChanged += wc_DownloadProgressChanged;
 					webClient.DownloadFileCompleted += Completed;
-					// On failure the catch reports it through OnFileDownloaded and false is
-					// returned.
+					// On failure Completed reports it through OnFileDownloaded, and the catch
+					// returns false.
 					await webClient.DownloadFileTaskAsync(new Uri(url), fullpath);
 	
 				return true;
@@ -65,7 +65,8 @@ namespace zalraRex.Mac
 			{
 				// A failed download may leave an empty file, which a rerun would skip as saved.
 				File.Delete(fullpath);
-				if (OnFileDownloaded != null) {						
+				// A WebException comes from the WebClient, whose Completed handler has already reported it.
+				if (OnFileDownloaded != null && !(ex is WebException)) {						
 					OnFileDownloaded.Invoke(this, new DownloadEventArgs(false, ex.Message));
 				}
 			}

@@ -113,7 +113,8 @@ namespace zalraRex.Win
                 // OnFileDownloadProgress, and the catch below then reports the file as failed.
                 OnFileDownloadProgress.Invoke(this, new OnFileDownloadProgress(0));
 
-                WebClient webClient = new WebClient(); // WebClient class inherits IDisposable
+                // Disposed when the try block ends, also when the await throws.
+                using WebClient webClient = new WebClient(); // WebClient class inherits IDisposable
 
                 webClient.DownloadProgressChanged += wc_DownloadProgressChanged;
 
@@ -122,21 +123,17 @@ namespace zalraRex.Win
                 // wait for a response from the server
                 await webClient.DownloadFileTaskAsync(new Uri(url), path).ConfigureAwait(false);
 
-                // Dispose is skipped when the await throws, because it is not in a finally block.
-                webClient.Dispose();
-
                 bRet = true;
             }
-            catch(Exception)
+            catch(Exception ex)
             {
                 // A failed download may leave an empty file, which a retry would take as saved.
                 File.Delete(path);
 
-                // Let the items know that the download failed.
-                if (OnFileDownloaded != null)
+                // Let the items know that the download failed. A WebException comes from WebClient,
+                // whose Completed handler has already reported it.
+                if (OnFileDownloaded != null && !(ex is WebException))
                 {
-                    // On failure this event can fire twice: once from Completed with an error and
-                    // once from here.
                     OnFileDownloaded?.Invoke(this, new DownloadEventArgs(false));
                 }
 

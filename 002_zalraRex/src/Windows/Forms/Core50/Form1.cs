@@ -76,7 +76,7 @@ namespace zalraRex.Windows.Forms.Core50
 
         private async Task<VerifyOrder?> VerifyOrderAsync(string sOrderID, string sEmail, string sZip)
         {
-            var sURL = APIRoute + "verify/get" + $"?OrderID={sOrderID}&email={sEmail}&sZip={sZip}&DeviceType=WindowsPC";
+            var sURL = APIRoute + "verify/get" + $"?OrderID={sOrderID}&email={Uri.EscapeDataString(sEmail)}&sZip={sZip}&DeviceType=WindowsPC";
 
             try
             {
@@ -166,74 +166,83 @@ namespace zalraRex.Windows.Forms.Core50
             string sPhotoCount = "0";
             string sVideoCount = "0";
             string sSnapshotCount = "0";
-            using (HttpClient client = new HttpClient())
-
+            // A server error or a lost connection while the counts and lists are fetched is shown
+            // like a failed verification, and pressing the button again fetches them anew.
+            try
             {
-                var sURL1 = APIRoute + "photos/GetCount" + $"?oid={sOrderID}&sZip={sZip}";
-                sPhotoCount = await client.GetStringAsync(sURL1);
+                using (HttpClient client = new HttpClient())
 
-                sURL1 = APIRoute + "videos/GetCount" + $"?oid={sOrderID}&sZip={sZip}";
-                sVideoCount = await client.GetStringAsync(sURL1);
+                {
+                    var sURL1 = APIRoute + "photos/GetCount" + $"?oid={sOrderID}&sZip={sZip}";
+                    sPhotoCount = await client.GetStringAsync(sURL1);
 
-                sURL1 = APIRoute + "snapshots/GetCount" + $"?oid={sOrderID}&sZip={sZip}";
-                sSnapshotCount = await client.GetStringAsync(sURL1);
-            }
+                    sURL1 = APIRoute + "videos/GetCount" + $"?oid={sOrderID}&sZip={sZip}";
+                    sVideoCount = await client.GetStringAsync(sURL1);
 
-            // Each count endpoint must return a bare integer string. Convert.ToInt32 throws on
-            // anything else, and nothing in this handler catches it.
-            int iPhotoCount = Convert.ToInt32(sPhotoCount);
-            int iVideoCount = Convert.ToInt32(sVideoCount);
-            int iSnapshotCount = Convert.ToInt32(sSnapshotCount);
+                    sURL1 = APIRoute + "snapshots/GetCount" + $"?oid={sOrderID}&sZip={sZip}";
+                    sSnapshotCount = await client.GetStringAsync(sURL1);
+                }
 
-            // The download button only appears when at least one list is non-empty.
-            if (iPhotoCount + iVideoCount + iSnapshotCount > 0)
-            {
-                this.btnDownload.Visible = true;
-                this.btnDownload.Enabled = true;
-            }
-            else
-            {
-                MessageBox.Show("There are no photos or videos for this order number.  Please make sure you're using the correct order number.");
-                return;
-            }
+                // Each count endpoint must return a bare integer string. Convert.ToInt32 throws on
+                // anything else, and the catch below shows it.
+                int iPhotoCount = Convert.ToInt32(sPhotoCount);
+                int iVideoCount = Convert.ToInt32(sVideoCount);
+                int iSnapshotCount = Convert.ToInt32(sSnapshotCount);
 
-            if (iPhotoCount > 0)
-            {
-                this.lblPhotoCount.Text = "Photos: " + iPhotoCount.ToString();
+                // The download button only appears when at least one list is non-empty.
+                if (iPhotoCount + iVideoCount + iSnapshotCount > 0)
+                {
+                    this.btnDownload.Visible = true;
+                    this.btnDownload.Enabled = true;
+                }
+                else
+                {
+                    MessageBox.Show("There are no photos or videos for this order number.  Please make sure you're using the correct order number.");
+                    return;
+                }
 
-                pbProgressPhoto.Minimum = 0;
-                // The bar's maximum is the server count. DownloadPhotos sets Value to 1..list
-                // count, so a list longer than this count would exceed Maximum and throw.
-                pbProgressPhoto.Maximum = iPhotoCount;
-                pbProgressPhoto.Value = 0;
+                if (iPhotoCount > 0)
+                {
+                    this.lblPhotoCount.Text = "Photos: " + iPhotoCount.ToString();
+
+                    pbProgressPhoto.Minimum = 0;
+                    // The bar's maximum is the server count. DownloadPhotos sets Value to 1..list
+                    // count, so a list longer than this count would exceed Maximum and throw.
+                    pbProgressPhoto.Maximum = iPhotoCount;
+                    pbProgressPhoto.Value = 0;
             
 
-                // The list is fetched only when the count is above zero. Otherwise the field keeps
-                // any earlier value, or stays null, and the download loop skips a null list.
-                this.photos = await GetImageListAsync(sOrderID, sZip);
-            }
+                    // The list is fetched only when the count is above zero. Otherwise the field keeps
+                    // any earlier value, or stays null, and the download loop skips a null list.
+                    this.photos = await GetImageListAsync(sOrderID, sZip);
+                }
 
-            if (iVideoCount > 0)
-            {
-                this.lblVideoCount.Text = "Videos: " + iVideoCount.ToString();
+                if (iVideoCount > 0)
+                {
+                    this.lblVideoCount.Text = "Videos: " + iVideoCount.ToString();
 
-                pbProgressVideo.Minimum = 0;
-                pbProgressVideo.Maximum = iVideoCount;
-                pbProgressVideo.Value = 0;
+                    pbProgressVideo.Minimum = 0;
+                    pbProgressVideo.Maximum = iVideoCount;
+                    pbProgressVideo.Value = 0;
               
 
-                videos = await GetVideoListAsync(sOrderID, sZip);
+                    videos = await GetVideoListAsync(sOrderID, sZip);
+                }
+
+                if (iSnapshotCount > 0)
+                {
+                    this.lblSnapshotCount.Text = "Snapshots: " + iSnapshotCount.ToString();
+
+                    pbProgressSnapshots.Minimum = 0;
+                    pbProgressSnapshots.Maximum = iSnapshotCount;
+                    pbProgressSnapshots.Value = 0;
+
+                    this.snapshots = await GetSnapshotListAsync(sOrderID, sZip);
+                }
             }
-
-            if (iSnapshotCount > 0)
+            catch (Exception ex)
             {
-                this.lblSnapshotCount.Text = "Snapshots: " + iSnapshotCount.ToString();
-
-                pbProgressSnapshots.Minimum = 0;
-                pbProgressSnapshots.Maximum = iSnapshotCount;
-                pbProgressSnapshots.Value = 0;
-
-                this.snapshots = await GetSnapshotListAsync(sOrderID, sZip);
+                MessageBox.Show("Error:  Server says " + ex.Message);
             }
         }
 
@@ -265,9 +274,6 @@ namespace zalraRex.Windows.Forms.Core50
                 try
                 {
                     Directory.CreateDirectory(sSavePath);
-                    // The base directory is updated only when the folder had to be created. A
-                    // typed path that already exists keeps the previous base.
-                    dmpDownloadFile.baseDirectory = this.Folder.Text;
                 }
                 catch (Exception ex)
                 {
@@ -275,6 +281,10 @@ namespace zalraRex.Windows.Forms.Core50
                     return;
                 }
             }
+
+            // The base directory follows the folder shown, whether it was typed, picked or just
+            // created.
+            dmpDownloadFile.baseDirectory = this.Folder.Text;
 
             pbFileDownloadProgress.Visible = true;
             pbFileDownloadProgress.Value = 0;
@@ -286,17 +296,23 @@ namespace zalraRex.Windows.Forms.Core50
                 CancelDownload = false;
                 this.btnDownload.Text = "Cancel";
 
-                // A handler is added on every start and never removed, so after several runs
-                // dlProgress is called more than once per progress event.
+                // The handler is removed before it is added, so a later run does not call
+                // dlProgress more than once per progress event.
+                dmpDownloadFile.OnFileDownloadProgress -= dlProgress;
                 dmpDownloadFile.OnFileDownloadProgress += dlProgress;
 
                 // Photos, videos and snapshots run one after another. A false result (cancel or a
-                // declined retry) ends only that list, and the next list still starts.
-                await this.DownloadPhotos();
-                await this.DownloadVideos();
-                await this.DownloadSnapshots();
+                // declined retry) ends only that list, and the next list still starts, but the
+                // run is then not reported as completed.
+                bool bCompleted = await this.DownloadPhotos();
+                bCompleted &= await this.DownloadVideos();
+                bCompleted &= await this.DownloadSnapshots();
 
-                MessageBox.Show("Download Completed");
+                this.btnDownload.Text = "Begin Download";
+                if (bCompleted)
+                {
+                    MessageBox.Show("Download Completed");
+                }
             }
             else
             {
