@@ -80,11 +80,14 @@ namespace zalraRex.Win.Tests
             }
         }
 
-        /// <summary>Waits for a visible window other than main (a modal dialog) and returns it.</summary>
+        /// <summary>The visible window other than main (a modal dialog), or null.</summary>
+        static Form OpenDialog(Form main) => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != main && f.Visible);
+
+        /// <summary>Waits for a modal dialog and returns it.</summary>
         public static async Task<Form> Dialog(Form main)
         {
             Form dialog = null;
-            await Until(() => (dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != main && f.Visible)) != null);
+            await Until(() => (dialog = OpenDialog(main)) != null);
             return dialog;
         }
 
@@ -92,7 +95,7 @@ namespace zalraRex.Win.Tests
         public static async Task NoDialog(Form main)
         {
             await Task.Delay(500);
-            if (Application.OpenForms.Cast<Form>().Any(f => f != main && f.Visible))
+            if (OpenDialog(main) != null)
                 throw new InvalidOperationException("a dialog opened");
         }
 
