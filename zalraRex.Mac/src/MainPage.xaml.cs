@@ -42,13 +42,12 @@ namespace zalraRex
 
         private void ResetFormLabels()
         {
-            string sFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
-            sFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures);
+            string sFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures);
 
 
             Folder.Text = sFolder;
-            // The download service's base directory starts equal to the displayed folder. The
-            // later assignment to Pictures is the one that takes effect.
+            // The download service's base directory starts equal to the displayed folder, the
+            // Pictures folder.
             dmpDownloadFile.baseDirectory = Folder.Text;
             Email.Text = string.Empty;
             Zipcode.Text = string.Empty;
@@ -80,7 +79,7 @@ namespace zalraRex
             this.pbProgressPhoto.IsVisible = false;
             this.pbProgressVideo.IsVisible = false;
             this.pbProgressSnapshots.IsVisible= false;
-            this.pbFileDownloadProgress.IsVisible = false; ;
+            this.pbFileDownloadProgress.IsVisible = false;
 
 
 
@@ -215,9 +214,8 @@ namespace zalraRex
 						sUrl = sPhotoFileURL.ToLower().Replace("/full/", "/large/");
 						this.imgDownloaded.Source = sUrl;
 					}
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        string s = ex.Message;
                     }
 
                     // The short pause gives the preview image time to show before the next file
@@ -226,7 +224,7 @@ namespace zalraRex
                     lblPhotoCount.Text = $"Photos: {iProgress} of {iPhotoCount}";
                     // The post-increment uses the current value, so the first file shows 1/n. With
                     // 4 photos the bar moves to 0.25, 0.5, 0.75 and 1.0.
-                    await pbProgressPhoto.ProgressTo(Convert.ToDouble(iProgress++ / Convert.ToDouble(iPhotoCount)), 10, Easing.Linear);
+                    await pbProgressPhoto.ProgressTo(iProgress++ / Convert.ToDouble(iPhotoCount), 10, Easing.Linear);
 
                 }
             }
@@ -248,7 +246,7 @@ namespace zalraRex
                         return false;
                     }
 
-                    string sPhotoFileURL = p.VideoFileURL;
+                    string sVideoFileURL = p.VideoFileURL;
                     string sFileName = p.VideoFileName;
                     lblCurrentVideoName.Text = $"File:     {p.VideoFileName}";
 
@@ -256,9 +254,8 @@ namespace zalraRex
                     {
                         this.imgDownloaded.Source = p.VideoThumbnailImageUrl;
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        string s = ex.Message;
                     }
 
                     await Task.Delay(200);
@@ -271,7 +268,7 @@ namespace zalraRex
                         while (bTryAgain)
                         {
                             bTryAgain = false;
-                            if (!await dmpDownloadFile.DownloadFile(sPhotoFileURL, sFileName))
+                            if (!await dmpDownloadFile.DownloadFile(sVideoFileURL, sFileName))
                             {
                                 if (await DisplayAlert("Download failed", "Do you want to try again.", "Yes", "Cancel"))
                                 {
@@ -287,7 +284,7 @@ namespace zalraRex
                     }
                     lblVideoCount.Text = $"Videos: {iProgress} of {iVideoCount}";
                     // Same stepping as photos. With 2 videos the bar goes to 0.5 and then 1.0.
-                    await pbProgressVideo.ProgressTo(Convert.ToDouble(iProgress++ / Convert.ToDouble(iVideoCount)), 10, Easing.Linear);
+                    await pbProgressVideo.ProgressTo(iProgress++ / Convert.ToDouble(iVideoCount), 10, Easing.Linear);
 
                 }
             }
@@ -338,16 +335,15 @@ namespace zalraRex
                     {
                         this.imgDownloaded.Source = p.SnapshotUrl;
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        string s = ex.Message;
                     }
 
                     await Task.Delay(200);
                     lblSnapshotCount.Text = $"Snapshots: {iProgress} of {iSnapshotCount}";
                     // Same stepping as photos: for n snapshots the bar reaches k/n after the k-th
                     // one.
-                    await pbProgressSnapshots.ProgressTo(Convert.ToDouble(iProgress++ / Convert.ToDouble(iSnapshotCount)), 10, Easing.Linear);
+                    await pbProgressSnapshots.ProgressTo(iProgress++ / Convert.ToDouble(iSnapshotCount), 10, Easing.Linear);
 
                 }
             }
@@ -450,11 +446,11 @@ namespace zalraRex
 
         void OncmdFolderClicked(object sender, EventArgs e)
         {
-            string s = dmpDownloadFile.GetSavePath();
-            Folder.Text = s;
+            string sFolder = dmpDownloadFile.GetSavePath();
+            Folder.Text = sFolder;
             // The base directory must follow the Folder text, because the inside-folder check
             // resolves every file name against it.
-            dmpDownloadFile.baseDirectory = s;
+            dmpDownloadFile.baseDirectory = sFolder;
         }
 
         private async void OnVerifyButtonClicked(object sender, EventArgs e)
@@ -536,7 +532,7 @@ namespace zalraRex
                 if (iSnapshotCount > 0)
                 {
                     slSnapProgress.IsVisible = true;
-                    lblSnapshotCount.Text = $"Snapshots: {iSnapshotCount}"; ;
+                    lblSnapshotCount.Text = $"Snapshots: {iSnapshotCount}";
                     await pbProgressSnapshots.ProgressTo(0.00, iSnapshotCount, Easing.Linear);
                     snapshots = await GetSnapshotListAsync(sOrderID, sZip);
                 }
