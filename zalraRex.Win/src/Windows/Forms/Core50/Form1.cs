@@ -3,8 +3,6 @@ using zalraRex.Models;
 using zalraRex.Win;
 using Newtonsoft.Json;
 
-using SysEnvirn = System.Environment;
-
 
 namespace zalraRex.Windows.Forms.Core50
 {
@@ -44,8 +42,7 @@ namespace zalraRex.Windows.Forms.Core50
 
         private void ResetFormLabels()
         {
-            string sDesktopDir = SysEnvirn.GetFolderPath(SysEnvirn.SpecialFolder.MyDocuments);
-            string sPictureDir = SysEnvirn.GetFolderPath(SysEnvirn.SpecialFolder.MyPictures);
+            string sPictureDir = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
 
             this.Folder.Text = sPictureDir;
             // Keeps the download base in step with the folder shown. btnFolder_Click does the same
@@ -61,7 +58,6 @@ namespace zalraRex.Windows.Forms.Core50
             this.lblCurrentFileName.Text = string.Empty;
             this.lblVideoCount.Text = string.Empty;
             this.lblSnapshotCount.Text = string.Empty;
-            this.lblVideoCount.Text = string.Empty;
             this.pbProgressPhoto.Value = 0;
             this.pbProgressVideo.Value = 0;
             this.pbProgressSnapshots.Value = 0;
@@ -83,8 +79,7 @@ namespace zalraRex.Windows.Forms.Core50
                 using (HttpClient client = new HttpClient())
                 {
                     string sResponse = await client.GetStringAsync(sURL);
-                    VerifyOrder? verifyOrder = JsonConvert.DeserializeObject<VerifyOrder>(sResponse);
-                    return verifyOrder;
+                    return JsonConvert.DeserializeObject<VerifyOrder>(sResponse);
                 }
             }
             catch (Exception ex)
@@ -101,8 +96,7 @@ namespace zalraRex.Windows.Forms.Core50
             using (HttpClient client = new HttpClient())
             {
                 string sResponse = await client.GetStringAsync(sURL);
-                var list = JsonConvert.DeserializeObject<List<Photo>>(sResponse);
-                return list;
+                return JsonConvert.DeserializeObject<List<Photo>>(sResponse);
             }
         }
 
@@ -113,8 +107,7 @@ namespace zalraRex.Windows.Forms.Core50
             using (HttpClient client = new HttpClient())
             {
                 string sResponse = await client.GetStringAsync(sURL);
-                var list = JsonConvert.DeserializeObject<List<Video>>(sResponse);
-                return list;
+                return JsonConvert.DeserializeObject<List<Video>>(sResponse);
             }
         }
 
@@ -125,8 +118,7 @@ namespace zalraRex.Windows.Forms.Core50
             using (HttpClient client = new HttpClient())
             {
                 string sResponse = await client.GetStringAsync(sURL);
-                List<Snapshot> list = JsonConvert.DeserializeObject<List<Snapshot>>(sResponse);
-                return list;
+                return JsonConvert.DeserializeObject<List<Snapshot>>(sResponse);
             }
         }
 
@@ -173,14 +165,14 @@ namespace zalraRex.Windows.Forms.Core50
                 using (HttpClient client = new HttpClient())
 
                 {
-                    var sURL1 = APIRoute + "photos/GetCount" + $"?oid={sOrderID}&sZip={sZip}";
-                    sPhotoCount = await client.GetStringAsync(sURL1);
+                    var sURL = APIRoute + "photos/GetCount" + $"?oid={sOrderID}&sZip={sZip}";
+                    sPhotoCount = await client.GetStringAsync(sURL);
 
-                    sURL1 = APIRoute + "videos/GetCount" + $"?oid={sOrderID}&sZip={sZip}";
-                    sVideoCount = await client.GetStringAsync(sURL1);
+                    sURL = APIRoute + "videos/GetCount" + $"?oid={sOrderID}&sZip={sZip}";
+                    sVideoCount = await client.GetStringAsync(sURL);
 
-                    sURL1 = APIRoute + "snapshots/GetCount" + $"?oid={sOrderID}&sZip={sZip}";
-                    sSnapshotCount = await client.GetStringAsync(sURL1);
+                    sURL = APIRoute + "snapshots/GetCount" + $"?oid={sOrderID}&sZip={sZip}";
+                    sSnapshotCount = await client.GetStringAsync(sURL);
                 }
 
                 // Each count endpoint must return a bare integer string. Convert.ToInt32 throws on
@@ -252,12 +244,9 @@ namespace zalraRex.Windows.Forms.Core50
         /// </summary>
         private void dlProgress(object sender, OnFileDownloadProgress e)
         {
-            double v = e.ProgressPercentage;
-            double j = pbFileDownloadProgress.Value;
-
-            if (v != j)
+            if (e.ProgressPercentage != pbFileDownloadProgress.Value)
             {
-                pbFileDownloadProgress.Value = Convert.ToInt32(v);
+                pbFileDownloadProgress.Value = Convert.ToInt32(e.ProgressPercentage);
             }
 
             // Forces a repaint so the bar moves even while the UI thread is busy with the download
@@ -385,9 +374,8 @@ namespace zalraRex.Windows.Forms.Core50
                         // thrown into this catch.
                         imgDownloaded.LoadAsync(sMedPhotoUrl);
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        var x = ex.Message;
                     }
 
 
@@ -420,7 +408,7 @@ namespace zalraRex.Windows.Forms.Core50
                         return false;
                     }
 
-                    var sPhotoFileURL = video.VideoFileURL;
+                    var sVideoFileURL = video.VideoFileURL;
                     var sFileName = video.VideoFileName;
 
                     this.lblCurrentFileName.Text = "File:     " + video.VideoFileName;
@@ -432,9 +420,8 @@ namespace zalraRex.Windows.Forms.Core50
                         // missing thumbnail does not stop the download.
                         imgDownloaded.Load(video.VideoThumbnailImageUrl);
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        var x = ex.Message;
                     }
 
                     await Task.Delay(200);
@@ -448,7 +435,7 @@ namespace zalraRex.Windows.Forms.Core50
                         {
                             bTryAgain = false;
 
-                            if (!await dmpDownloadFile.DownloadFile(sPhotoFileURL, sFileName))
+                            if (!await dmpDownloadFile.DownloadFile(sVideoFileURL, sFileName))
                             {
                                 DialogResult dialogResult = MessageBox.Show("Download failed", "Do you want to try again.", MessageBoxButtons.YesNoCancel);
                                 if (dialogResult == DialogResult.Yes)
@@ -524,9 +511,8 @@ namespace zalraRex.Windows.Forms.Core50
                         // The preview loads the full snapshot URL that was just downloaded.
                         imgDownloaded.Load(snapshot.SnapshotUrl);
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        var x = ex.Message;
                     }
 
                     await Task.Delay(200);
