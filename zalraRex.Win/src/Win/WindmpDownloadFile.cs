@@ -149,8 +149,7 @@ namespace zalraRex.Win
         public async Task<string> GetOSDefaultPicturesAsync(bool bAddIxtetra)
         {
             // https://learn.microsoft.com/en-us/dotnet/api/system.environment.specialfolder?view=net-7.0
-            string folder;
-                folder = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
+            string folder = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
                 if (bAddIxtetra)
                 {
                     // The subfolder is only added to the returned path and is never created here.
